@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using GoogleMobileAds;
 using GoogleMobileAds.Api;
-using SimpleJSON;
 using UnityEngine;
 using UnityEngine.UI;
 
