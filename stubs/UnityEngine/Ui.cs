@@ -69,21 +69,22 @@ namespace UnityEngine.UI
     }
 
     // Toggle, Slider and InputField raise onValueChanged only when a new value is set.
+    static class Change
+    {
+        internal static void Set<T>(ref T field, T value, UnityEvent<T> changed)
+        {
+            if (EqualityComparer<T>.Default.Equals(field, value)) return;
+            field = value;
+            changed.Invoke(value);
+        }
+    }
+
     public class Toggle : MonoBehaviour, IPointerClickHandler
     {
         bool on;
         public UnityEvent<bool> onValueChanged = new UnityEvent<bool>();
 
-        public bool isOn
-        {
-            get => on;
-            set
-            {
-                if (on == value) return;
-                on = value;
-                onValueChanged.Invoke(value);
-            }
-        }
+        public bool isOn { get => on; set => Change.Set(ref on, value, onValueChanged); }
 
         public void OnPointerClick(PointerEventData eventData) => isOn = !isOn;
     }
@@ -93,16 +94,7 @@ namespace UnityEngine.UI
         float current;
         public UnityEvent<float> onValueChanged = new UnityEvent<float>();
 
-        public float value
-        {
-            get => current;
-            set
-            {
-                if (current == value) return;
-                current = value;
-                onValueChanged.Invoke(value);
-            }
-        }
+        public float value { get => current; set => Change.Set(ref current, value, onValueChanged); }
     }
 
     public class InputField : MonoBehaviour
@@ -111,16 +103,7 @@ namespace UnityEngine.UI
         public UnityEvent<string> onValueChanged = new UnityEvent<string>();
         public UnityEvent<string> onEndEdit = new UnityEvent<string>();
 
-        public string text
-        {
-            get => current;
-            set
-            {
-                if (current == value) return;
-                current = value;
-                onValueChanged.Invoke(value);
-            }
-        }
+        public string text { get => current; set => Change.Set(ref current, value, onValueChanged); }
     }
 
     public class ScrollRect : MonoBehaviour
