@@ -35,7 +35,7 @@ public static class Scenes
     static Toggle Tog(string name, Transform parent, UnityAction<bool> call)
     {
         Toggle t = Make<Toggle>(name, parent);
-        if (call != null) t.onValueChanged.AddListener(call);
+        t.onValueChanged.AddListener(call);
         return t;
     }
 
@@ -49,7 +49,7 @@ public static class Scenes
     static InputField Field(string name, Transform parent, UnityAction<string> endEdit)
     {
         InputField f = Make<InputField>(name, parent);
-        if (endEdit != null) f.onEndEdit.AddListener(endEdit);
+        f.onEndEdit.AddListener(endEdit);
         return f;
     }
 
@@ -97,8 +97,8 @@ public static class Scenes
 
         Transform create = Panel("createRoomPnl", c);
         lm.createRoomPnl = create.gameObject;
-        lm.roomNameInf = Field("roomNameInf", create, null);
-        lm.privateTog = Tog("privateTog", create, null);
+        lm.roomNameInf = Make<InputField>("roomNameInf", create);
+        lm.privateTog = Make<Toggle>("privateTog", create);
         lm.createStatusLbl = Label("createStatusLbl", create);
         Btn("CreateRoomBut", create, lm.CreateRoomBut);
 
@@ -106,7 +106,7 @@ public static class Scenes
         lm.roomListPnl = list.gameObject;
         list.gameObject.AddComponent<ScrollRect>();
         lm.roomListObj = Make("roomListObj", list).transform;
-        lm.searchInf = Field("searchInf", list, null);
+        lm.searchInf = Make<InputField>("searchInf", list);
         lm.searchInf.onValueChanged.AddListener(text => lm.UpdateRoomList());
 
         Transform profile = Make("Profile", c).transform;

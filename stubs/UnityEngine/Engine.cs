@@ -160,7 +160,7 @@ namespace UnityEngine
             }
         }
 
-        static List<Behaviour> Behaviours() => objects.ToList().SelectMany(g => g.components).OfType<Behaviour>().ToList();
+        static List<Behaviour> Behaviours() => objects.SelectMany(g => g.components).OfType<Behaviour>().ToList();
 
         static bool Live(Behaviour b) => b.enabled && !b.destroyed && b.gameObject.activeInHierarchy;
 
