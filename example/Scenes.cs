@@ -160,6 +160,7 @@ public static class Scenes
         var loading = new GameObject("Loading") { tag = "Loading" };
         var screen = loading.AddComponent<LoadingScreen>();
         screen.animTime = 2;
+        screen.bannerId = "YOUR_BANNER_AD_UNIT_ID";
         screen.crown = Make("crown", loading.transform);
         screen.loadPnl = Make<CanvasGroup>("loadPnl", loading.transform);
 

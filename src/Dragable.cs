@@ -36,8 +36,9 @@ public class Dragable : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
         {
             gameObject.transform.position = startPos;
             gameObject.transform.SetParent(startParent);
-            gameObject.GetComponent<CanvasGroup>().blocksRaycasts = true;
             gameObject.transform.rotation = startRot;
         }
+        // Dropped or not, the card takes pointer events again so it can be dragged once more.
+        gameObject.GetComponent<CanvasGroup>().blocksRaycasts = true;
     }
 }

@@ -90,7 +90,7 @@ public class LoadingScreen : MonoBehaviour {
     private void showBannerAd()
     {
 
-        string _bannerId = "YOUR_BANNER_AD_UNIT_ID";
+        string _bannerId = bannerId;
         AdRequest request = new AdRequest.Builder().Build();
         BannerView bannerView = new BannerView(_bannerId, AdSize.SmartBanner, AdPosition.Bottom);
         bannerView.LoadAd(request);

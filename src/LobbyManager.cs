@@ -639,7 +639,9 @@ public class LobbyManager : Photon.PunBehaviour
             
         mainStatusLbl.text = "Connecting to Server...";
 
-        // The singleplayer icon pulses while connecting, and OnJoinedLobby stops it.
+        // The singleplayer icon pulses while connecting, and OnJoinedLobby stops it. A pulse left
+        // from an earlier call is stopped first, so only one runs.
+        if (fading != null) StopCoroutine(fading);
         fading = StartCoroutine(FadeInOut(singlePlayerImg));
     }
 
@@ -717,7 +719,7 @@ public class LobbyManager : Photon.PunBehaviour
 
         // Stored settings are replayed through the same setters the UI uses, so the widgets and
         // PlayerPrefs agree. Sound, music, timer and difficulty default to 1, and the player count
-        // defaults to 2.
+        // defaults to 2. An empty name brings back the stored pass-and-play name, or "Player N".
         ToggleSoundFx(PlayerPrefs.GetInt("Fx", 1) == 1);
         ToggleMusic(PlayerPrefs.GetInt("Music", 1) == 1);
 
@@ -726,10 +728,10 @@ public class LobbyManager : Photon.PunBehaviour
         ChangeTimer(PlayerPrefs.GetInt("Timer", 1) == 1);
 
         ChangePlayerCount(PlayerPrefs.GetInt("Player Count", 2));
-        ChangePlayer1Name("Player 1");
-        ChangePlayer2Name("Player 2");
-        ChangePlayer3Name("Player 3");
-        ChangePlayer4Name("Player 4");
+        ChangePlayer1Name(string.Empty);
+        ChangePlayer2Name(string.Empty);
+        ChangePlayer3Name(string.Empty);
+        ChangePlayer4Name(string.Empty);
 
         PhotonNetwork.automaticallySyncScene = true;
 
@@ -1145,8 +1147,11 @@ public class LobbyManager : Photon.PunBehaviour
      ***/
     public override void OnLeftRoom()
     {
-        // Clears offline mode and ready state so the next room starts from a not-ready player.
+        // Clears offline mode, the countdown and ready state so the next room starts from a
+        // not-ready player and a countdown left running cannot open the loading screen in the menu.
         PhotonNetwork.offlineMode = false;
+        counting = false;
+        CancelInvoke();
         CrossFadeOff(roomPnl.GetComponent<CanvasGroup>());
         Hashtable cusPro = new Hashtable();
         cusPro.Add("Lvl", GetLvl());
@@ -1390,9 +1395,9 @@ public class LobbyManager : Photon.PunBehaviour
      ***/
     public override void OnPhotonRandomJoinFailed(object[] codeAndMsg)
     {
-        // When no public room is free, one named "Lobby" is created for others to find. If that
-        // name is taken, the create-failed handler shows the status text.
-        CreateRoom("Lobby", false);
+        // When no public room is free, one named "Lobby" and a number from 1 to 99999 is created
+        // for others to find, so a room left under one name cannot block matchmaking.
+        CreateRoom("Lobby " + Random.Range(1, 100000), false);
     }
 
     /****************************************************************

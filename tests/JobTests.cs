@@ -78,7 +78,7 @@ public class JobTests : Game
     [Fact]
     public void FindMatchJoinsAPublicRoomOfFourOrMakesTheLobby()
     {
-        PhotonServer.Create("Bob", "Hidden", true);
+        PhotonServer.Create("Bob", "Lobby", true);
         PhotonServer.Create("Ann", "Room1", false);
         Start();
         Do("click findMatchBtn");
@@ -88,7 +88,7 @@ public class JobTests : Game
         Do("click LeaveGame");
         PhotonServer.Leave("Ann");
         Do("click findMatchBtn");
-        Assert.Equal("Lobby", PhotonNetwork.room.Name);
+        Assert.StartsWith("Lobby ", PhotonNetwork.room.Name);
         Assert.True(PhotonNetwork.isMasterClient);
     }
 
@@ -167,8 +167,11 @@ public class JobTests : Game
     {
         Start();
         Do("click findMatchBtn");
+        PhotonServer.Join("Ann", PhotonNetwork.room.Name);
+        PhotonServer.SetProperties("Ann", new Hashtable { { "Ready", true } });
         Do("click readyImg");
         Assert.Equal(true, Ready);
+        Assert.Equal("STARTING IN 5", Text("countdownLbl"));
         Do("click LeaveGame");
         Assert.InRange(Get<CanvasGroup>("roomPnl").alpha, 0.1f, 0.9f);
         Engine.Run(1);
@@ -176,6 +179,8 @@ public class JobTests : Game
         Assert.Equal(false, Ready);
         Assert.False(PhotonNetwork.inRoom);
         Assert.Equal(ClientState.JoinedLobby, PhotonNetwork.connectionStateDetailed);
+        Engine.Run(6);
+        Assert.Null(Find("loadPnl"));
     }
 
     [Fact]
@@ -213,6 +218,10 @@ public class JobTests : Game
         Do("click passStartBut");
         Assert.Equal(1, Engine.SceneIndex);
         Assert.Equal("Pass", PlayerPrefs.GetString("Mode"));
+
+        Load();
+        Assert.Equal("Ann", Get<InputField>("plr1Name").text);
+        Assert.Equal("Ann", PlayerPrefs.GetString("Player 1 Name"));
     }
 
     [Fact]
@@ -249,6 +258,7 @@ public class JobTests : Game
         string printed = Printed(() =>
         {
             Load();
+            Get<LoadingScreen>("Loading").bannerId = "banner-1";
             Engine.Run(0.1f);
             Assert.InRange(Get<CanvasGroup>("loadPnl").alpha, 0.1f, 0.9f);
             Engine.Run(1);
@@ -266,6 +276,7 @@ public class JobTests : Game
         Assert.Null(Find("loadPnl"));
         Assert.Single(UnityEngine.Object.FindObjectsOfType<LoadingScreen>());
         Assert.Single(printed.Split('\n'), l => l.StartsWith("Banner"));
+        Assert.Contains("Banner banner-1 ", printed);
     }
 
     [Fact]
@@ -282,6 +293,13 @@ public class JobTests : Game
         Assert.Equal(new Vector3(100, 50, 0), card.transform.position);
         Assert.True(card.GetComponent<CanvasGroup>().blocksRaycasts);
         Assert.Equal(card, Get<Player>("Player").lastDragged);
+
+        // A drop target that takes the card reparents it before the drag ends.
+        probe.read = () => { card.transform.SetParent(hand); return null; };
+        Do("drag Card 500 400");
+        Assert.Equal(hand, card.transform.parent);
+        Assert.Equal(new Vector3(500, 400, 0), card.transform.position);
+        Assert.True(card.GetComponent<CanvasGroup>().blocksRaycasts);
     }
 
     [Fact]

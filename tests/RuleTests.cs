@@ -13,7 +13,7 @@ public class RuleTests : Game
         Do("click findMatchBtn");
         Assert.Equal("", Text("countdownLbl"));
 
-        PhotonServer.Join("Ann", "Lobby");
+        PhotonServer.Join("Ann", PhotonNetwork.room.Name);
         PhotonServer.SetProperties("Ann", new Hashtable { { "Ready", true } });
         Engine.Run(0.1f);
         Assert.Equal("STARTING IN 60", Text("countdownLbl"));
@@ -25,7 +25,7 @@ public class RuleTests : Game
         Assert.Equal(true, Ready);
 
         PhotonServer.SetProperties("Bob", new Hashtable { { "In Game", true } });
-        PhotonServer.Join("Bob", "Lobby");
+        PhotonServer.Join("Bob", PhotonNetwork.room.Name);
         Engine.Run(0.1f);
         Assert.Equal("", Text("countdownLbl"));
         Assert.Equal("IN GAME", Text("statusLbl", 3));
@@ -88,15 +88,5 @@ public class RuleTests : Game
         PlayerPrefs.SetInt("Loses", 1);
         Do("click UpdateStats");
         Assert.Equal("Winrate: 75 % ", Text("winPCStatLbl"));
-    }
-
-    [Fact]
-    public void ATakenLobbyAfterAFailedRandomJoinCannotBeCreated()
-    {
-        PhotonServer.Create("Ann", "Lobby", true);
-        Start();
-        Do("click findMatchBtn", 0.2f);
-        Assert.False(PhotonNetwork.inRoom);
-        Assert.Equal("Couldn't Create Room!", Get<LobbyManager>("Canvas").createStatusLbl.text);
     }
 }
