@@ -355,9 +355,9 @@ public class LobbyManager : Photon.PunBehaviour
 
             // "In Game" overrides the ready display. If it is true for anyone, inGame blocks both
             // countdown branches below.
-            bool inRoom = (bool)player.CustomProperties["In Game"];
-            inGame = inRoom || inGame;
-            if (inRoom)
+            bool playerInGame = (bool)player.CustomProperties["In Game"];
+            inGame = playerInGame || inGame;
+            if (playerInGame)
             {
                 plrInfoRef.readyImg.color = Color.red;
                 plrInfoRef.statusLbl.text = "IN GAME";
@@ -1098,9 +1098,9 @@ public class LobbyManager : Photon.PunBehaviour
         {
             // The filter and the size of 4 match the properties CreateRoom sets, so random
             // matchmaking only finds public rooms.
-            Hashtable plrProps = new Hashtable();
-            plrProps.Add("Private", false);
-            PhotonNetwork.JoinRandomRoom(plrProps, 4);
+            Hashtable roomProps = new Hashtable();
+            roomProps.Add("Private", false);
+            PhotonNetwork.JoinRandomRoom(roomProps, 4);
             mainStatusLbl.text = "Connecting...";
         }
     }
