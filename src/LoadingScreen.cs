@@ -90,9 +90,8 @@ public class LoadingScreen : MonoBehaviour {
     private void showBannerAd()
     {
 
-        string _bannerId = bannerId;
         AdRequest request = new AdRequest.Builder().Build();
-        BannerView bannerView = new BannerView(_bannerId, AdSize.SmartBanner, AdPosition.Bottom);
+        BannerView bannerView = new BannerView(bannerId, AdSize.SmartBanner, AdPosition.Bottom);
         bannerView.LoadAd(request);
     }
 }

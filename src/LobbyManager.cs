@@ -926,8 +926,7 @@ public class LobbyManager : Photon.PunBehaviour
      ***/
     public void UpdateStats()
     {
-        int winAmt = PlayerPrefs.GetInt("Wins", 0);
-        float totalWins = winAmt;
+        float totalWins = PlayerPrefs.GetInt("Wins", 0);
         float loses = PlayerPrefs.GetInt("Loses", 0);
 
         totalWinsStatLbl.text = "Total Wins: " + totalWins.ToString();
@@ -946,7 +945,7 @@ public class LobbyManager : Photon.PunBehaviour
 
         proNameLbl.text = PhotonNetwork.playerName;
         // Same fill rule as the main menu XP bar.
-        proXpBarImg.fillAmount = ((float)PlayerPrefs.GetInt("XP", 0) / ((float)(GetLvl() + 1) * 10f));
+        proXpBarImg.fillAmount = PlayerPrefs.GetInt("XP", 0) / ((GetLvl() + 1) * 10f);
         proLvlLbl.text = GetLvl().ToString();
     }
 
@@ -975,7 +974,7 @@ public class LobbyManager : Photon.PunBehaviour
 
         mainNameLbl.text = PhotonNetwork.playerName;
         // The bar fills XP over (level + 1) * 10. For example, 37 XP gives 37 / 40 = 0.925.
-        mainXpBarImg.fillAmount = ((float)PlayerPrefs.GetInt("XP", 0) / ((float)(GetLvl() + 1) * 10f));
+        mainXpBarImg.fillAmount = PlayerPrefs.GetInt("XP", 0) / ((GetLvl() + 1) * 10f);
     }
 
     /****************************************************************
@@ -998,7 +997,7 @@ public class LobbyManager : Photon.PunBehaviour
     int GetLvl()
     {
         // The level is XP divided by 10, rounded down. For example, 37 XP gives level 3.
-        return Mathf.FloorToInt((float)PlayerPrefs.GetInt("XP", 0) / 10f);
+        return Mathf.FloorToInt(PlayerPrefs.GetInt("XP", 0) / 10f);
     }
 
     /****************************************************************
