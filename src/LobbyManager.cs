@@ -470,7 +470,7 @@ public class LobbyManager : Photon.PunBehaviour
     void ToggleReady()
     {
         //not allowed to change the ready status during the last seconds of the countdown
-        if (count > 5 || !counting)
+        if (count > startDelay || !counting)
         {
             Hashtable cusPro = new Hashtable();
             // "Lvl" is sent again with "Ready". The new value comes from the stored flag, so one
