@@ -793,8 +793,8 @@ public class LobbyManager : Photon.PunBehaviour
     }
 
     /****************************************************************
-     * Name : Signal --> OnReceivedRoomListUpdate
-     * Type : Void --> Method
+     * Name : OnReceivedRoomListUpdate
+     * Type : Method
      *
      * Desc : Gets called by photon when the lobby gets an update
      * about the rooms avaliable.
@@ -1354,8 +1354,8 @@ public class LobbyManager : Photon.PunBehaviour
     }
 
     /****************************************************************
-     * Name : OverriddenOnPhotonCreateRoomFailed
-     * Type : Void --> Method
+     * Name : OnPhotonCreateRoomFailed
+     * Type : Method
      *
      * Desc : Gets called by photon when creating a room failed. Is
      * solely used for displaying the status for creating a room on
@@ -1376,8 +1376,8 @@ public class LobbyManager : Photon.PunBehaviour
     }
 
     /****************************************************************
-     * Name : Signal --> OverriddenOnPhotonRandomJoinFailed
-     * Type : Void --> Method
+     * Name : OnPhotonRandomJoinFailed
+     * Type : Method
      *
      * Desc : Gets called by photon when joining a random room
      * failed. Is solely creating a room to join if there is no room
@@ -1400,8 +1400,8 @@ public class LobbyManager : Photon.PunBehaviour
     }
 
     /****************************************************************
-     * Name : Signal --> OverriddenOnPhotonJoinRoomFailed
-     * Type : Void --> Method
+     * Name : OnPhotonJoinRoomFailed
+     * Type : Method
      *
      * Desc : Gets called by photon when joining a room failed.
      *
@@ -1655,8 +1655,8 @@ public class LobbyManager : Photon.PunBehaviour
     }
 
     /****************************************************************
-     * Name : Signal --> CrossFadeOn
-     * Type : Void --> Method
+     * Name : CrossFadeOn
+     * Type : Method
      *
      * Desc : Starts a coroutine to cross fade on a ui group
      *
@@ -1679,8 +1679,8 @@ public class LobbyManager : Photon.PunBehaviour
     }
 
     /****************************************************************
-     * Name : Signal --> CrossFadeOff
-     * Type : Void --> Method
+     * Name : CrossFadeOff
+     * Type : Method
      *
      * Desc : Takes the canvas group of a panel in the scene and does
      * a cross fade off the panel - sets full alpha back
@@ -1704,8 +1704,8 @@ public class LobbyManager : Photon.PunBehaviour
     }
 
     /***************************************************************
-     *  Name : Signal --> FadeAlphaUp
-     *  Type : Collection --> Coroutine
+     *  Name : FadeAlphaUp
+     *  Type : Coroutine
      *  
      *  Desc : Coroutine that makes the ui group fade
      *  on to full visibility - shows the menu
@@ -1732,8 +1732,8 @@ public class LobbyManager : Photon.PunBehaviour
     }
 
     /***************************************************************
-     *  Name : Signal --> FadeAlphaDown
-     *  Type : Collection --> Coroutine
+     *  Name : FadeAlphaDown
+     *  Type : Coroutine
      *  
      *  Desc : Coroutine that makes the ui group fade 
      *  off to hide visibility - hides the menu
